@@ -40,7 +40,6 @@ namespace Tinker.Lightning
 
         public UsbmuxPacket()
         {
-            return;
         }
 
         /// <summary>

@@ -1,6 +1,3 @@
-using Tinker;
-using Tinker.Lightning;
-
 namespace Tinker.Lightning
 {
     /// <summary>
