@@ -53,13 +53,13 @@ namespace Tinker.Lightning
                 return;
             }
 
-            var d = new List<byte>(data);
+            var bytes = new List<byte>(data);
             try
             {
-                this.Size = UsbmuxPacket.IntegerFromData(d.GetRange(0, 4).ToArray());
-                this.Protocol = (Usbmux.ProtocolType)UsbmuxPacket.IntegerFromData(d.GetRange(4, 4).ToArray());
-                this.Type = (Usbmux.PacketType)UsbmuxPacket.IntegerFromData(d.GetRange(8, 4).ToArray());
-                this.Tag = UsbmuxPacket.IntegerFromData(d.GetRange(12, 4).ToArray());
+                this.Size = UsbmuxPacket.IntegerFromData(bytes.GetRange(0, 4).ToArray());
+                this.Protocol = (Usbmux.ProtocolType)UsbmuxPacket.IntegerFromData(bytes.GetRange(4, 4).ToArray());
+                this.Type = (Usbmux.PacketType)UsbmuxPacket.IntegerFromData(bytes.GetRange(8, 4).ToArray());
+                this.Tag = UsbmuxPacket.IntegerFromData(bytes.GetRange(12, 4).ToArray());
             }
             catch (Exception)
             {
